@@ -8,7 +8,7 @@ namespace ValviVio.UI
 	public class AboutActivity : WebViewActivity
 	{
 		public override int LayoutId{ get { return Resource.Layout.ViewWeb; } }
-		public override int MenuItemId{ get { return Resource.Id.MenuAbout; } }
+		public override int MenuItemId{ get { return Resource.Id.home_items_app_info; } }
 
 		public override bool ShowOptionsMenu {
 			get { return true; }

@@ -13,7 +13,7 @@ namespace ValviVio.UI
 		public override List<ResourceDescriptor> List { get { return DataModel.ChecklistList; } }
 		protected override Type PageType { get { return typeof (ChecklistPageActivity); } }
 
-		public override int MenuItemId{ get { return Resource.Id.MenuChecklist; } }
+		public override int MenuItemId{ get { return Resource.Id.home_items_checklists; } }
 
 		protected override View GetCellView(ResourceDescriptor entry, View convertView)
 		{

@@ -158,18 +158,17 @@ namespace ValviVio.UI
         }
 
         /// <summary>
-        /// Picks the first section whose start lies beyond the position and returns that section's
-        /// index. When no such section exists, as for items in the last section, the result is 0.
+        /// Picks the last section whose start lies at or before the position, which is the section
+        /// that holds it.
         /// </summary>
         public int GetSectionForPosition(int position)
         {
             var prevSection = 0;
             for (var i = 0; i < dataSource.GroupKeys.Count; i++)
             {
-                if (GetPositionForSection(i) > position && prevSection <= position)
+                if (GetPositionForSection(i) <= position)
                 {
                     prevSection = i;
-                    break;
                 }
             }
             return prevSection;
@@ -253,9 +252,11 @@ namespace ValviVio.UI
             var checkBox = FindViewById<CheckBox>(Resource.Id.favorites);
             // This handler is attached after the first UpdateEntry, so setting Checked during
             // setup does not add or remove a favourite. Later page loads set Checked with the
-            // handler attached.
+            // handler attached, to the state the entry already has, which changes nothing.
             checkBox.CheckedChange += (sender, e) =>
             {
+                if (e.IsChecked == DataModel.Favorites.IsFavorite(entry))
+                    return;
                 if (e.IsChecked)
                     DataModel.Favorites.Add(entry);
                 else

@@ -67,7 +67,7 @@ namespace ValviVio.UI
 			};
 		}
 
-		public override int MenuItemId { get { return Resource.Id.MenuMarker; } }
+		public override int MenuItemId { get { return Resource.Id.home_items_markers; } }
 
 		protected override void OnHomeButtonClicked ()
 		{
