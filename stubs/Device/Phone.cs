@@ -94,6 +94,9 @@ namespace Device
 		/// </summary>
 		public string Run (string line)
 		{
+			if (Ended) {
+				return "the app has ended";
+			}
 			var words = line.Trim ().Split (' ', 2);
 			var argument = words.Length > 1 ? words [1].Trim () : string.Empty;
 			int number;
@@ -101,6 +104,9 @@ namespace Device
 			var list = Find<ListView> (Top.ContentView);
 			var web = Find<WebView> (Top.ContentView);
 			var items = MenuItems ();
+			int id = ActivityThread.Id ("Id", argument);
+			var view = id == 0 ? null : Find<View> (Top.ContentView, id);
+			var controls = argument == "pause" && ActivityThread.Controls?.Anchor.Context == Top ? ActivityThread.Controls : null;
 
 			switch (words [0]) {
 			case "tap":
@@ -130,7 +136,7 @@ namespace Device
 				}
 				break;
 			case "click":
-				if (!(argument == "pause" && ActivityThread.Controls?.Anchor.Context == Top) && (ActivityThread.Id ("Id", argument) == 0 || Find<View> (Top.ContentView, ActivityThread.Id ("Id", argument)) == null)) {
+				if (controls == null && view == null) {
 					return "no view " + argument;
 				}
 				break;
@@ -168,7 +174,14 @@ namespace Device
 				Search (argument);
 				break;
 			case "click":
-				Click (argument);
+				if (controls != null) {
+					controls.PerformPausePlay ();
+				} else if (view is WebView) {
+					view.PerformTouch (MotionEventActions.Down, 100, 100);
+					view.PerformTouch (MotionEventActions.Up, 100, 100);
+				} else {
+					view.PerformClick ();
+				}
 				break;
 			case "menu":
 				Top.OpenOptionsMenu ();
@@ -184,21 +197,6 @@ namespace Device
 				searchable = Searchable (Top);
 			}
 			return Screen ();
-		}
-
-		void Click (string name)
-		{
-			if (name == "pause" && ActivityThread.Controls?.Anchor.Context == Top) {
-				ActivityThread.Controls.PerformPausePlay ();
-				return;
-			}
-			var view = Find<View> (Top.ContentView, ActivityThread.Id ("Id", name));
-			if (view is WebView) {
-				view.PerformTouch (MotionEventActions.Down, 100, 100);
-				view.PerformTouch (MotionEventActions.Up, 100, 100);
-			} else {
-				view.PerformClick ();
-			}
 		}
 
 		/// <summary>

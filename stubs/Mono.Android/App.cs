@@ -15,7 +15,7 @@ namespace Android.App
 		internal View ContentView;
 		internal bool Finishing;
 
-		public Intent Intent { get; set; }
+		public Intent Intent { get; internal set; }
 
 		public string Title {
 			get { return title; }
@@ -169,7 +169,7 @@ namespace Android.App
 			Name = name;
 		}
 
-		public string Name { get; }
+		internal string Name { get; }
 		public string Value { get; set; }
 		public string Resource { get; set; }
 	}
@@ -182,6 +182,6 @@ namespace Android.App
 			Actions = actions;
 		}
 
-		public string [] Actions { get; }
+		internal string [] Actions { get; }
 	}
 }

@@ -28,7 +28,7 @@ namespace Android.Runtime
 			FullName = fullName;
 		}
 
-		public string FullName { get; }
+		internal string FullName { get; }
 		public bool IsApplication { get; set; }
 	}
 }
@@ -177,7 +177,7 @@ namespace Android.Util
 
 	public class DisplayMetrics
 	{
-		public float Density { get; set; }
+		public float Density { get; internal set; }
 	}
 }
 

@@ -88,7 +88,9 @@ namespace Android.Views
 		public ScrollbarStyles ScrollBarStyle { get; set; }
 
 		public event EventHandler Click;
+#pragma warning disable 67 // nothing here presses a view long but a list's row, which has its own path
 		public event EventHandler<LongClickEventArgs> LongClick;
+#pragma warning restore 67
 		public event EventHandler<TouchEventArgs> Touch;
 		public event EventHandler<CreateContextMenuEventArgs> ContextMenuCreated;
 
