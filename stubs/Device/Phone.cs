@@ -105,7 +105,7 @@ namespace Device
 			var web = Find<WebView> (Top.ContentView);
 			var items = MenuItems ();
 			int id = ActivityThread.Id ("Id", argument);
-			var view = id == 0 ? null : Find<View> (Top.ContentView, id);
+			var view = id == 0 ? null : Top.FindViewById<View> (id);
 			var controls = argument == "pause" && ActivityThread.Controls?.Anchor.Context == Top ? ActivityThread.Controls : null;
 
 			switch (words [0]) {
@@ -251,12 +251,12 @@ namespace Device
 			return items;
 		}
 
-		static T Find<T> (View view, int id = 0) where T : View
+		static T Find<T> (View view) where T : View
 		{
-			if (view is T && (id == 0 || view.Id == id)) {
+			if (view is T) {
 				return (T)view;
 			}
-			return (view as ViewGroup)?.Children.Select (c => Find<T> (c, id)).FirstOrDefault (v => v != null);
+			return (view as ViewGroup)?.Children.Select (Find<T>).FirstOrDefault (v => v != null);
 		}
 
 		string Screen ()
@@ -307,8 +307,9 @@ namespace Device
 				var list = (ListView)view;
 				var rows = list.Rows;
 				var indexer = list.FastScrollEnabled ? list.Adapter as ISectionIndexer : null;
+				var sections = indexer?.GetSections ();
 				for (int i = 0; i < rows.Count; i++) {
-					yield return string.Format ("{0}{1}: {2}{3}", i, indexer == null ? string.Empty : " [" + indexer.GetSections () [indexer.GetSectionForPosition (i)] + "]",
+					yield return string.Format ("{0}{1}: {2}{3}", i, indexer == null ? string.Empty : " [" + sections [indexer.GetSectionForPosition (i)] + "]",
 						string.Join (" | ", Lines (rows [i])), list.IsRowEnabled (i) ? string.Empty : " (disabled)");
 				}
 			} else if (view is WebView) {
