@@ -65,9 +65,10 @@ namespace Blendwerk
 				return;
 			}
 
-			// The script changes nothing when no element has that id.
+			// The script changes nothing when no element has that id. The text is escaped for the
+			// quoted script string.
 			LoadUrl(string.Format ("javascript:(function(){{var elem = document.getElementById('{0}'); if (elem) elem.innerHTML = '{1}';}})();",
-					id, text)
+					id, text.Replace ("\\", "\\\\").Replace ("'", "\\'").Replace ("\n", "\\n").Replace ("\r", "\\r"))
 			);
 		}
 

@@ -32,6 +32,7 @@ namespace Android.App
 		internal static Menu OpenMenu;
 		internal static Activity SearchFor;
 		internal static MediaController Controls;
+		internal static int Players;
 
 		internal static void Reset (Assembly app, string dataDir, float density)
 		{
@@ -46,6 +47,7 @@ namespace Android.App
 			OpenMenu = null;
 			SearchFor = null;
 			Controls = null;
+			Players = 0;
 		}
 
 		internal static void Post (object owner, Action action, long delay)
@@ -96,6 +98,7 @@ namespace Android.App
 				return;
 			}
 			activity.PerformStart ();
+			activity.PerformResume ();
 			if (below != null) {
 				below.PerformPause ();
 				if (Attribute (below.GetType ())?.NoHistory == true) {
@@ -115,6 +118,7 @@ namespace Android.App
 				activity.PerformPause ();
 				Stack.LastOrDefault ()?.PerformRestart ();
 			}
+			activity.PerformDestroy ();
 		}
 
 		internal static ActivityAttribute Attribute (Type type)

@@ -49,7 +49,15 @@ namespace Android.App
 		{
 		}
 
+		protected virtual void OnResume ()
+		{
+		}
+
 		protected virtual void OnPause ()
+		{
+		}
+
+		protected virtual void OnDestroy ()
 		{
 		}
 
@@ -76,11 +84,22 @@ namespace Android.App
 		{
 			OnRestart ();
 			OnStart ();
+			OnResume ();
+		}
+
+		internal void PerformResume ()
+		{
+			OnResume ();
 		}
 
 		internal void PerformPause ()
 		{
 			OnPause ();
+		}
+
+		internal void PerformDestroy ()
+		{
+			OnDestroy ();
 		}
 
 		public void SetContentView (int layoutResID)

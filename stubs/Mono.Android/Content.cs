@@ -308,6 +308,13 @@ namespace Android.Content.Res
 
 		public Java.IO.FileDescriptor FileDescriptor { get; }
 
+		/// <summary>
+		/// The descriptor only names the file and keeps nothing open, so there is nothing to close.
+		/// </summary>
+		public void Close ()
+		{
+		}
+
 		public long StartOffset {
 			get { return 0; }
 		}

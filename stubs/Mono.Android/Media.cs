@@ -1,6 +1,7 @@
 // Stand-in for Android: Android.Media. A speaker is not rebuilt here: the player reads the mp3's
 // bit rate from its first frame header, so its duration follows from the length, and its position
-// moves with the device's clock while it plays.
+// moves with the device's clock while it plays. ActivityThread.Players counts the players not yet
+// released.
 using System;
 using System.IO;
 using Android.App;
@@ -10,12 +11,21 @@ namespace Android.Media
 	public class MediaPlayer
 	{
 		static readonly int [] kilobitsPerSecond = { 0, 32, 40, 48, 56, 64, 80, 96, 112, 128, 160, 192, 224, 256, 320 };
+		static int sessions;
 
 		string file;
 		long offset, length;
-		bool prepared, playing;
+		bool prepared, playing, released;
 		int position, duration;
 		long since;
+
+		public MediaPlayer ()
+		{
+			AudioSessionId = ++sessions;
+			ActivityThread.Players++;
+		}
+
+		public int AudioSessionId { get; }
 
 		public void SetDataSource (Java.IO.FileDescriptor fd, long offset, long length)
 		{
@@ -45,7 +55,12 @@ namespace Android.Media
 		}
 
 		public int CurrentPosition {
-			get { return playing ? (int)Math.Min (duration, position + ActivityThread.Now - since) : position; }
+			get {
+				if (released) {
+					throw new InvalidOperationException ("player released");
+				}
+				return playing ? (int)Math.Min (duration, position + ActivityThread.Now - since) : position;
+			}
 		}
 
 		public bool IsPlaying {
@@ -72,6 +87,14 @@ namespace Android.Media
 		{
 			Pause ();
 			prepared = false;
+		}
+
+		public void Release ()
+		{
+			if (!released) {
+				released = true;
+				ActivityThread.Players--;
+			}
 		}
 
 		public void SeekTo (int msec)

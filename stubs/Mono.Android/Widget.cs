@@ -91,7 +91,14 @@ namespace Android.Widget
 
 	public abstract class BaseAdapter
 	{
+		internal event Action DataSetChanged;
+
 		public abstract int Count { get; }
+
+		public void NotifyDataSetChanged ()
+		{
+			DataSetChanged?.Invoke ();
+		}
 
 		public abstract long GetItemId (int position);
 
@@ -161,6 +168,7 @@ namespace Android.Widget
 		BaseAdapter adapter;
 		List<(int Type, View View)> rows;
 		bool invalid;
+		int count;
 
 		public ListView (Context context, IAttributeSet attrs) : base (context, attrs)
 		{
@@ -175,6 +183,11 @@ namespace Android.Widget
 			set {
 				adapter = value;
 				rows = null;
+				count = value.Count;
+				value.DataSetChanged += () => {
+					count = value.Count;
+					invalid = true;
+				};
 			}
 		}
 
@@ -184,15 +197,19 @@ namespace Android.Widget
 		}
 
 		/// <summary>
-		/// The row views as the adapter made them. They are made again when the views were
-		/// invalidated or the count changed, each from a recycled view of its own view type.
+		/// The row views as the adapter made them, as many as its count when the list was last told
+		/// of it; a count that changed untold fails, as on Android. They are made again when the
+		/// views were invalidated or the data changed, each from a recycled view of its own view type.
 		/// </summary>
 		internal List<View> Rows {
 			get {
-				if (rows == null || invalid || rows.Count != adapter.Count) {
+				if (adapter.Count != count) {
+					throw new InvalidOperationException ("The content of the adapter has changed but ListView did not receive a notification.");
+				}
+				if (rows == null || invalid) {
 					var scrap = rows ?? new List<(int Type, View View)> ();
 					rows = new List<(int Type, View View)> ();
-					for (int i = 0; i < adapter.Count; i++) {
+					for (int i = 0; i < count; i++) {
 						int type = adapter.GetItemViewType (i);
 						int k = scrap.FindIndex (r => r.Type == type);
 						var convertView = k < 0 ? null : scrap [k].View;

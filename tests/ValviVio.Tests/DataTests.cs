@@ -68,7 +68,7 @@ namespace ValviVio.Tests
 			var favorites = new FavoritesDataSource ();
 			var lex = DataModel.DataSource;
 
-			Assert.Equal (3, favorites.Count);
+			Assert.Equal (2, favorites.Count);
 			Assert.True (favorites.IsFavorite (lex.FindBySrc ("schuss.html")));
 			Assert.False (favorites.IsFavorite (lex.FindBySrc ("kadrierung.html")));
 			Assert.Equal ("schuss-gegenschuss", favorites [0].Title);

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Android.App;
+using Android.Content;
 using ValviVio.UI;
 using Xunit;
 
@@ -48,17 +49,23 @@ namespace ValviVio.Tests
 		{
 			var data = Directory.CreateTempSubdirectory ().FullName;
 			var phone = Device.Start (data);
-			phone.Steps ("tap 0", "tap 3", "click favorites", "back", "tap 4", "click favorites", "back", "back");
-			Assert.Contains ("3: CellIcon 48x48 | Favoriten | 2 Einträge\n", phone.Run ("wait 0"));
+			phone.Steps ("tap 0", "tap 3", "click favorites", "back", "tap 4", "click favorites", "back", "tap 0", "click favorites", "back", "back");
+			Assert.Contains ("3: CellIcon 48x48 | Favoriten | 3 Einträge\n", phone.Run ("wait 0"));
+			// A fourth slot whose entry has left the glossary.
+			using (var edit = Application.Context.GetSharedPreferences ("Favorites", FileCreationMode.Private).Edit ()) {
+				edit.PutInt ("Count", 4).PutString ("Slot3", "gone.html").Commit ();
+			}
 
 			phone = Device.Start (data);
+			Assert.Contains ("Favoriten | 3 Einträge", phone.Run ("wait 0"));
 			var list = phone.Run ("tap 3");
 			Assert.StartsWith ("FavoritesListActivity: Favorites", list);
-			Assert.Contains ("0: Kamerafahrt | Die Kamera bewegt sich durch den Raum.\n1: Schärfe | Der Bereich, der scharf abgebildet wird.\n", list);
+			Assert.Contains ("0: Kamerafahrt | Die Kamera bewegt sich durch den Raum.\n1: Schärfe | Der Bereich, der scharf abgebildet wird.\n2: imageView 64x64 | Abblende", list);
 			Assert.StartsWith ("LexPageActivity: Schärfe", phone.Run ("tap 1"));
-			Assert.EndsWith ("menu 0: Löschen\n", phone.Steps ("back", "hold 0"));
+			Assert.Contains ("0: Kamerafahrt | Die Kamera bewegt sich durch den Raum.\n1: imageView 64x64 | Abblende", phone.Steps ("click favorites", "back"));
+			Assert.EndsWith ("menu 0: Löschen\n", phone.Run ("hold 0"));
 			var left = phone.Run ("pick 0");
-			Assert.Contains ("0: Schärfe | Der Bereich", left);
+			Assert.Contains ("0: imageView 64x64 | Abblende | Das Bild", left);
 			Assert.DoesNotContain ("Kamerafahrt", left);
 			Assert.Contains ("Favoriten | 1 Eintrag", phone.Steps ("back"));
 			var home = phone.Steps ("tap 3", "hold 0", "pick 0");

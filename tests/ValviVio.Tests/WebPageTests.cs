@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Android.App;
+using Blendwerk;
 using ValviVio.UI;
 using Xunit;
 
@@ -9,10 +11,13 @@ namespace ValviVio.Tests
 		[Fact]
 		public void TheInfoPageShowsTheManifestsVersion ()
 		{
-			var info = Device.Start ().Run ("tap 4");
+			var phone = Device.Start ();
+			var info = phone.Run ("tap 4");
 
 			Assert.StartsWith ("AboutActivity: Info\nhome (no image)\nInfo\n", info);
 			Assert.Contains ("page file:///android_asset/Data/Info/index.html\nInfo Ein Glossar der Bildsprache. Version 1.0.1 Im Netz\n", info);
+			phone.Top.FindViewById<BlendwerkWebView> (ValviVio.Resource.Id.webView).SetInnerHtml ("version", "Rock 'n' Roll \\ 2\r\n");
+			Assert.Contains ("Bildsprache. Rock 'n' Roll \\ 2 Im Netz\n", phone.Run ("wait 0"));
 		}
 
 		[Fact]
@@ -32,8 +37,16 @@ namespace ValviVio.Tests
 			Assert.DoesNotContain ("media controls", phone.Run ("wait 3000"));
 
 			Assert.EndsWith ("media controls: 0/1251 ms, paused\n", phone.Run ("link 2"));
+			Assert.Equal (1, ActivityThread.Players);
 			phone.Steps ("click pause", "link 0", "wait 300");
 			Assert.EndsWith ("media controls: 0/1251 ms, paused\n", phone.Run ("back"));
+			// A dialog pauses the screen and leaves it without stopping it.
+			phone.Steps ("click pause", "wait 300");
+			phone.Top.PerformPause ();
+			phone.Top.PerformResume ();
+			Assert.EndsWith ("media controls: 300/1251 ms, playing\n", phone.Steps ("click pause", "wait 300"));
+			Assert.StartsWith ("ChecklistRootActivity", phone.Steps ("back", "wait 300"));
+			Assert.Equal (0, ActivityThread.Players);
 		}
 
 		[Fact]

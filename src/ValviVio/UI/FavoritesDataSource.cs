@@ -92,15 +92,11 @@ namespace ValviVio.UI
 		}
 
 		/// <summary>
-		/// Before loading, this is the stored count and may include slots that loading would drop.
+		/// Loads the entries first, so slots that loading drops are not counted.
 		/// </summary>
 		public int Count {
 			get {
-				if (items != null)
-					return items.Count;
-
-				var prefs = GetPrefs ();
-				return prefs.GetInt ("Count", 0);
+				return Items.Count;
 			}
 		}
 

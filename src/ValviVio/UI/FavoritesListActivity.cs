@@ -58,9 +58,10 @@ namespace ValviVio.UI
             var itemId = item.ItemId;
             if (itemId == Resource.String.Delete)
             {
-                // The adapter reads the favourites source directly, so redrawing the views is
-                // enough after removal.
+                // The adapter reads the favourites source directly, so the list is told that its
+                // count changed and redraws the views.
                 DataModel.Favorites.RemoveAt(menuInfo.Position);
+                this.adapter.NotifyDataSetChanged();
                 this.listView.InvalidateViews();
                 // An empty favourites list is not shown; the activity closes instead.
                 if (this.adapter.Count == 0)
@@ -78,6 +79,7 @@ namespace ValviVio.UI
         protected override void OnRestart()
         {
             base.OnRestart();
+            this.adapter.NotifyDataSetChanged();
             this.listView.InvalidateViews();
             if (this.adapter.Count == 0)
             {

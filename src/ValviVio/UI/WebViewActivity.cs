@@ -130,7 +130,7 @@ namespace ValviVio.UI
             if (mediaPlayer != null)
             {
                 // Playback is stopped rather than paused, so the player must be prepared again
-                // before it can be restarted; OnRestart does this.
+                // before it can be restarted; OnResume does this.
                 mediaPlayer.Stop();
             }
 
@@ -140,13 +140,23 @@ namespace ValviVio.UI
             }
         }
 
-        protected override void OnRestart()
+        protected override void OnResume()
         {
-            base.OnRestart();
+            base.OnResume();
 
             if (mediaPlayer != null)
             {
                 mediaPlayer.Prepare();
+            }
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            if (mediaPlayer != null)
+            {
+                mediaPlayer.Release();
             }
         }
 
@@ -352,10 +362,17 @@ namespace ValviVio.UI
                 this.mediaController.SetAnchorView(webView);
             }
 
-            // The previous player is only stopped, not released, before a new one replaces it.
+            // The previous player and its timer are stopped and released before a new one
+            // replaces them.
             if (mediaPlayer != null)
             {
                 mediaPlayer.Stop();
+                mediaPlayer.Release();
+            }
+
+            if (mediaPlayerTimer != null)
+            {
+                mediaPlayerTimer.Stop();
             }
 
             try
@@ -363,6 +380,7 @@ namespace ValviVio.UI
                 var afd = this.Assets.OpenFd(fileName);
                 this.mediaPlayer = new MediaPlayer();
                 this.mediaPlayer.SetDataSource(afd.FileDescriptor, afd.StartOffset, afd.Length);
+                afd.Close();
                     
                 this.mediaPlayer.Prepare();
                 this.mediaController.SetMediaPlayer(this);
@@ -374,6 +392,10 @@ namespace ValviVio.UI
             catch (System.Exception e)
             {
                 Console.WriteLine("Could not open {0} due to {1}", fileName, e.GetType());
+                // Without a prepared player the controls have nothing to play.
+                this.mediaPlayer = null;
+                this.mediaController.Hide();
+                this.mediaController = null;
             }
         }
 
@@ -383,8 +405,7 @@ namespace ValviVio.UI
             {
                 int last = -1;
                 // Polls every 250 ms and calls the page only when the position changed, so a
-                // paused player sends nothing. Each new player starts another timer without
-                // stopping the previous one.
+                // paused player sends nothing. CreatePlayer stops the previous player's timer.
                 this.mediaPlayerTimer = new AndroidTimer(250, () =>
                 {
                     var current = this.mediaPlayer.CurrentPosition;
@@ -468,7 +489,7 @@ namespace ValviVio.UI
         {
             get
             {
-                return this.GetHashCode();
+                return this.mediaPlayer.AudioSessionId;
             }
         }
         #endregion
