@@ -199,10 +199,9 @@ namespace ValviVio.UI
         // prefix. When no entry matches, entry becomes null and the title is left unchanged.
         private void UpdateEntry(string src)
         {
-            const string sRemove = "file:///android_asset/Data/Lex/";
-            if (src.StartsWith(sRemove))
+            if (src.StartsWith(DataModel.LexAssetPrefix))
             {
-                src = src.Replace(sRemove, "");
+                src = src.Replace(DataModel.LexAssetPrefix, "");
             }
             entry = DataModel.DataSource.FindBySrc(src);
             if (entry != null)
@@ -247,7 +246,7 @@ namespace ValviVio.UI
             this.webView.Settings.JavaScriptEnabled = true;
             this.webView.ScrollBarStyle = ScrollbarStyles.InsideOverlay;
             // Assumes UpdateEntry found an entry for src; if not, entry is null here.
-            this.webView.LoadUrl("file:///android_asset/Data/Lex/" + entry.Src);
+            this.webView.LoadUrl(DataModel.LexAssetPrefix + entry.Src);
 
             var checkBox = FindViewById<CheckBox>(Resource.Id.favorites);
             // This handler is attached after the first UpdateEntry, so setting Checked during
