@@ -21,17 +21,17 @@ namespace ValviVio.UI
         /// in searchable.xml.
         /// </summary>
         public static readonly string ProviderName = Android.App.Application.Context.PackageName + ".search";
-        public static readonly Uri ContentUri = Android.Net.Uri.Parse("content://" + LexContentProvider.ProviderName + "/" + "lex");
+        public static readonly Uri ContentUri = Android.Net.Uri.Parse("content://" + ProviderName + "/" + "lex");
 
         static readonly UriMatcher matcher;
 
         static LexContentProvider()
         {
-            LexContentProvider.matcher = new UriMatcher(UriMatcher.NoMatch);
-            LexContentProvider.matcher.AddURI(LexContentProvider.ProviderName, "lex", 1);
-            LexContentProvider.matcher.AddURI(LexContentProvider.ProviderName, "lex/#", 2);
+            matcher = new UriMatcher(UriMatcher.NoMatch);
+            matcher.AddURI(ProviderName, "lex", 1);
+            matcher.AddURI(ProviderName, "lex/#", 2);
 
-            System.Console.WriteLine(LexContentProvider.ProviderName);
+            System.Console.WriteLine(ProviderName);
         }
 
         public override bool OnCreate()
@@ -56,12 +56,12 @@ namespace ValviVio.UI
 
         public override string GetType(Uri uri)
         {
-            switch (LexContentProvider.matcher.Match(uri))
+            switch (matcher.Match(uri))
             {
                 case 1:
-                    return "vnd.android.cursor.dir/lex/" + LexContentProvider.ProviderName;
+                    return "vnd.android.cursor.dir/lex/" + ProviderName;
                 case 2:
-                    return "vnd.android.cursor.item/lex/" + LexContentProvider.ProviderName;
+                    return "vnd.android.cursor.item/lex/" + ProviderName;
             }
             throw new ArgumentException("unsupported uri " + uri, "uri");
         }
@@ -70,7 +70,7 @@ namespace ValviVio.UI
         {
             int id = -1;
             string searchQuery = null;
-            switch (LexContentProvider.matcher.Match(uri))
+            switch (matcher.Match(uri))
             {
                // The number is used as an index into Items; an out-of-range id makes the lookup
                // below throw.
