@@ -65,9 +65,8 @@ namespace ValviVio.UI
 
 			string currentAlpha = null;
 			int groupCounter = 0;
-			XDocument doc;
 			var indexStream = Android.App.Application.Context.Assets.Open(indexFile);
-			doc = XDocument.Load(indexStream);
+			var doc = XDocument.Load(indexStream);
 			foreach (var el in doc.Descendants("entry")) {
 				var entry = new LexEntry (
 					            (string)el.Attribute ("name"),
