@@ -61,14 +61,14 @@ namespace Blendwerk
 			if (homeButton == null && HomeButtonId != 0) {
 				homeButton = FindViewById<ImageButton> (HomeButtonId);
 				if (homeButton != null) {
-					homeButton.Click += (object e, EventArgs i) => OnHomeButtonClicked ();
+					homeButton.Click += (object sender, EventArgs e) => OnHomeButtonClicked ();
 				}
 			}
 
 			if (overflowButton == null && OverflowButtonId != 0) {
 				overflowButton = FindViewById<ImageButton> (OverflowButtonId);
 				if (overflowButton != null) {
-					overflowButton.Click += (object e, EventArgs i) => OnOverflowButtonClicked ();
+					overflowButton.Click += (object sender, EventArgs e) => OnOverflowButtonClicked ();
 				}
 			}
 		}

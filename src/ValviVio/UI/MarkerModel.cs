@@ -141,8 +141,8 @@ namespace ValviVio.UI
 
 			this.AllEntries = new List<MarkerEntry>();
 
-			var myStream = Application.Context.Assets.Open(indexFile); 
-			var document = XDocument.Load(myStream);
+			var indexStream = Application.Context.Assets.Open(indexFile); 
+			var document = XDocument.Load(indexStream);
 
 			// root
 			var index = document.Elements("index").First();
@@ -152,7 +152,7 @@ namespace ValviVio.UI
 			}
 
 			// The stream is left open if parsing throws before this line.
-			myStream.Close ();
+			indexStream.Close ();
 		}
 
 		private void ProcessMarkerNode(MarkerNode parent, XElement elem)

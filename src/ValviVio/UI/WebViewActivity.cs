@@ -277,13 +277,13 @@ namespace ValviVio.UI
 
             // Values are not URL-decoded, and pairs without exactly one "=" are dropped, so
             // "a=b=c" and "a=" are both ignored.
-            var split = args.Split(new string[] { "&" }, StringSplitOptions.RemoveEmptyEntries);
-            foreach (var a in split)
+            var pairs = args.Split(new string[] { "&" }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (var pair in pairs)
             {
-                var split2 = a.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
-                if (split2.Length == 2)
+                var keyValue = pair.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
+                if (keyValue.Length == 2)
                 {
-                    dict[split2[0]] = split2[1];
+                    dict[keyValue[0]] = keyValue[1];
                 }
             }
             OnRpcRequest(command, dict);
